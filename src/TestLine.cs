@@ -274,7 +274,8 @@ public class TestLine : MonoBehaviour
      var virtualPos = mLis_PosModel[i].transform.position + dir_Next.normalized * curMapLength;
 
      var posModel = GameObject.Instantiate(mMapPosModel);
-     posModel.transform.parent = mMapLine.transform;
+     // Not under MapLine, whose children are the outline points that editor mode rebuilds from.
+     posModel.transform.parent = transform;
      posModel.transform.position = virtualPos;
      posModel.transform.localScale = Vector3.one;
      posModel.name = "Dotted_0" + i.ToString();
@@ -322,7 +323,7 @@ public class TestLine : MonoBehaviour
   if (IsUpdate)
   {
    // Editor mode ("u") rebuilds the path every frame from MapLine's current children, so points
-   // can be dragged live. Split points created by InitLine are children too.
+   // can be dragged live.
    InitEditor();
    InitOperationPath();
   }

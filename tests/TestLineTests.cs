@@ -69,4 +69,25 @@ public class TestLineTests
   NearAll(new[] { new Vector3(300, 100, 0), new Vector3(300, 200, 0), new Vector3(0, 200, 0), new Vector3(0, 0, 0) }, Points(tl, "ScoreLine"));
   NearAll(InsetCorners, Markers(tl).Select(t => t.position - tl.transform.position));
  }
+ // Taps key, pressed for one frame.
+ private static void Tap(string key)
+ {
+  Engine.Press(key);
+  Run(1);
+  Engine.Release(key);
+ }
+
+ [Fact]
+ public void EditorModeRebuildsThePathFromTheOutlinePointsOnly()
+ {
+  TestLine tl = TestLine.Generate(new MapTemplate { MapName = Outline }, 0.4f, null);
+  Run(1);
+  Tap("u");
+  WJUtils.FindGameObjectByName(tl.gameObject, "pos_02").transform.localPosition = new Vector3(300, 300, 0);
+  WJUtils.FindGameObjectByName(tl.gameObject, "pos_03").transform.localPosition = new Vector3(0, 300, 0);
+  Run(1);
+
+  Vector3 up = new Vector3(0, 100, 0);
+  NearAll(new[] { InsetCorners[0], InsetCorners[1], InsetCorners[2] + up, InsetCorners[3] + up }, Markers(tl).Select(t => t.position - tl.transform.position));
+ }
 }
