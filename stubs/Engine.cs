@@ -17,6 +17,7 @@ namespace UnityEngine
         public virtual string name { get; set; }
 
         // Clones the whole hierarchy of original into the scene and returns the clone's counterpart.
+        // Under a parent the clone keeps the local values; without one, the world position and rotation.
         public static T Instantiate<T>(T original, Transform parent = null) where T : Object
         {
             GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
@@ -24,6 +25,11 @@ namespace UnityEngine
             GameObject copy = source.Clone(map);
             copy.name = source.name + "(Clone)";
             copy.transform.Link(parent);
+            if (parent == null)
+            {
+                copy.transform.position = source.transform.position;
+                copy.transform.rotation = source.transform.rotation;
+            }
             return (T)map[original];
         }
 
