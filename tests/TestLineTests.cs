@@ -33,6 +33,14 @@ public class TestLineTests
   }
  }
 
+ // Taps key, pressed for one frame.
+ private static void Tap(string key)
+ {
+  Engine.Press(key);
+  Run(1);
+  Engine.Release(key);
+ }
+
  private static void Near(Vector3 expected, Vector3 actual)
  {
   Assert.True(Vector3.Distance(expected, actual) < 0.01f, "expected " + expected + ", got " + actual);
@@ -97,13 +105,6 @@ public class TestLineTests
   NearAll(new[] { new Vector3(300, 100, 0), new Vector3(300, 200, 0), new Vector3(0, 200, 0), new Vector3(0, 0, 0) }, Points(tl, "ScoreLine"));
   NearAll(InsetCorners, Markers(tl).Select(t => t.position - tl.transform.position));
  }
- // Taps key, pressed for one frame.
- private static void Tap(string key)
- {
-  Engine.Press(key);
-  Run(1);
-  Engine.Release(key);
- }
 
  [Fact]
  public void EditorModeRebuildsThePathFromTheOutlinePointsOnly()
@@ -118,6 +119,7 @@ public class TestLineTests
   Vector3 up = new Vector3(0, 100, 0);
   NearAll(new[] { InsetCorners[0], InsetCorners[1], InsetCorners[2] + up, InsetCorners[3] + up }, Markers(tl).Select(t => t.position - tl.transform.position));
  }
+
  [Fact]
  public void HoldingAGrowsOnlyTheFirstUnfinishedSegment()
  {
@@ -209,7 +211,7 @@ public class TestLineTests
  public void LineXLineLeavesThePointForParallelLines()
  {
   Vector3 point = Vector3.one;
-  Assert.Equal(TestLine.LineIntersectType.None, TestLine.LineXLine(Vector3.zero, Vector3.right, Vector3.forward, new Vector3(1, 0, 1), ref point));
+  Assert.Equal(TestLine.LineIntersectType.None, TestLine.LineXLine(Vector3.zero, Vector3.right, new Vector3(0, 1, 0), new Vector3(1, 1, 0), ref point));
   Near(Vector3.one, point);
  }
 
