@@ -168,11 +168,11 @@ public class TestLine : MonoBehaviour
   {
    int lastIndex = i - 1 < 0 ? OperationPathPos.Count - 1 : i - 1;
    int nextIndex = i + 1 >= OperationPathPos.Count ? 0 : i + 1;
-   Vector3 startV3 = new Vector3();
-   Vector3 EndV3 = new Vector3();
+   Vector3 startV3 = OperationPathPos[i].StartPos;
+   Vector3 EndV3 = OperationPathPos[i].EndPos;
    // The corner of segment i is where the previous shifted edge meets this one. Its end is where
-   // this edge meets the next. For parallel edges LineXLine writes nothing, so the point keeps its
-   // initial (0,0,0).
+   // this edge meets the next. For parallel edges LineXLine writes nothing, so the point keeps this
+   // edge's own shifted end.
    LineXLine(OperationPathPos[lastIndex].StartPos, OperationPathPos[lastIndex].EndPos, OperationPathPos[i].StartPos, OperationPathPos[i].EndPos, ref startV3);
    LineXLine(OperationPathPos[i].StartPos, OperationPathPos[i].EndPos, OperationPathPos[nextIndex].StartPos, OperationPathPos[nextIndex].EndPos, ref EndV3);
 

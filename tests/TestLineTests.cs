@@ -107,6 +107,17 @@ public class TestLineTests
  }
 
  [Fact]
+ public void CollinearPointsGiveAStraightCornerOnTheInsetEdge()
+ {
+  TestLine tl = TestLine.Generate(new MapTemplate { MapName = "0,0,0|150,0,0|300,0,0|300,200,0|0,200,0" }, 0.4f, null);
+  Run(1);
+  Near(new Vector3(150, 1.08f, 0), Markers(tl)[1].position - tl.transform.position);
+  Tap("v");
+  Run(60);
+  Assert.Equal(new[] { 90f, 0, 90, 90, 90 }, Segments(tl).Select(s => (float)Math.Round(s.localEulerAngles.z, 2)));
+ }
+
+ [Fact]
  public void EditorModeRebuildsThePathFromTheOutlinePointsOnly()
  {
   TestLine tl = Generate(0.4f);
