@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,14 +14,14 @@ public static class Program
   GameObject canvas = new GameObject("Canvas");
   canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1920, 1080);
   TestLine map = null;
-  map = TestLine.Generate(new MapTemplate { MapName = args[0] }, float.Parse(args[1]), () =>
+  map = TestLine.Generate(new MapTemplate { MapName = args[0] }, float.Parse(args[1], CultureInfo.InvariantCulture), () =>
   {
    Debug.Log("win");
    map.MoveOut(callback: () => Debug.Log("moved out"));
   });
   foreach (string step in args.Skip(2))
   {
-   if (float.TryParse(step, out float seconds))
+   if (float.TryParse(step, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
    {
     for (int i = 0; i < Math.Round(seconds * 60); i++)
     {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -111,9 +112,9 @@ public class TestLine : MonoBehaviour
   for (int i = 0; i < posAll.Length; i++)
   {
    string[] posxy = posAll[i].Split(',');
-   float x_f = float.Parse(posxy[0]);
-   float y_f = float.Parse(posxy[1]);
-   float z_f = float.Parse(posxy[2]);
+   float x_f = float.Parse(posxy[0], CultureInfo.InvariantCulture);
+   float y_f = float.Parse(posxy[1], CultureInfo.InvariantCulture);
+   float z_f = float.Parse(posxy[2], CultureInfo.InvariantCulture);
 
    var pos = new Vector3(x_f, y_f, z_f);
    var posModel = GameObject.Instantiate(mMapPosModel);
@@ -342,11 +343,11 @@ public class TestLine : MonoBehaviour
    {
     if (i < mLis_PosModel.Count - 1)
     {
-     str += mLis_PosModel[i].transform.localPosition.x + "," + mLis_PosModel[i].transform.localPosition.y + "," + mLis_PosModel[i].transform.localPosition.z + "|";
+     str += mLis_PosModel[i].transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + "," + mLis_PosModel[i].transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + "," + mLis_PosModel[i].transform.localPosition.z.ToString(CultureInfo.InvariantCulture) + "|";
     }
     else
     {
-     str += mLis_PosModel[i].transform.localPosition.x + "," + mLis_PosModel[i].transform.localPosition.y + "," + mLis_PosModel[i].transform.localPosition.z;
+     str += mLis_PosModel[i].transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + "," + mLis_PosModel[i].transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + "," + mLis_PosModel[i].transform.localPosition.z.ToString(CultureInfo.InvariantCulture);
     }
    }
    Debug.Log(str);

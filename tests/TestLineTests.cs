@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -180,6 +181,8 @@ public class TestLineTests
  public void DumpLogsTheOutlineAsMapNameTakesIt()
  {
   const string outline = "0,0,0|300.5,0,0|300.5,200.25,0|0,200,0";
+  CultureInfo culture = CultureInfo.CurrentCulture;
+  CultureInfo.CurrentCulture = new CultureInfo("de-DE");
   TestLine.Generate(new MapTemplate { MapName = outline }, 0.4f, null);
   Run(1);
   Tap("u");
@@ -188,6 +191,7 @@ public class TestLineTests
   Console.SetOut(log);
   Tap("d");
   Console.SetOut(console);
+  CultureInfo.CurrentCulture = culture;
   Assert.Equal(outline, log.ToString().Trim());
  }
 
