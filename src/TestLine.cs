@@ -503,7 +503,7 @@ public class TestLine : MonoBehaviour
   // angle in [0,180]
   Vector3 v1 = b - a;
   Vector3 v2 = c - b;
-  Vector3 cross = Vector3.Cross(Vector3.right, v2);
+  Vector3 cross = Vector3.Cross(v1, v2);
   float sign = Vector3.Dot(Vector3.forward, cross);
 
 
