@@ -46,7 +46,7 @@ public class TestLine : MonoBehaviour
  private MapTemplate mMapTemplate;
 
  private List<OperationPathData> OperationPathPos = new List<OperationPathData>();
- private List<LineData> mLis_LintData = new List<LineData>();
+ private List<LineData> mLis_LineData = new List<LineData>();
 
  private ED_Void mWinCallback;
 
@@ -142,13 +142,13 @@ public class TestLine : MonoBehaviour
   OperationPathPos.Clear();
 
   //清除旧的UI信息
-  for (int i = 0, length = this.mLis_LintData.Count; i < length; i++)
+  for (int i = 0, length = this.mLis_LineData.Count; i < length; i++)
   {
-   GameObject.Destroy(this.mLis_LintData[i].LineRotModel.gameObject);
-   GameObject.Destroy(this.mLis_LintData[i].StartModel.gameObject);
-   GameObject.Destroy(this.mLis_LintData[i].EndModel.gameObject);
+   GameObject.Destroy(this.mLis_LineData[i].LineRotModel.gameObject);
+   GameObject.Destroy(this.mLis_LineData[i].StartModel.gameObject);
+   GameObject.Destroy(this.mLis_LineData[i].EndModel.gameObject);
   }
-  mLis_LintData.Clear();
+  mLis_LineData.Clear();
 
   //初始化线条的起始点
   for (int i = 0; i < mLis_PosModel.Count; i++)
@@ -188,34 +188,34 @@ public class TestLine : MonoBehaviour
    lineData.StartPos = startV3;
    lineData.EndPos = EndV3;
    lineData.StartModel = rt;
-   mLis_LintData.Add(lineData);
+   mLis_LineData.Add(lineData);
   }
 
   //目标X轴投影角度
   //计算转动角度
-  for (int i = 0; i < mLis_LintData.Count; i++)
+  for (int i = 0; i < mLis_LineData.Count; i++)
   {
-   int lastIndex = i - 1 < 0 ? mLis_LintData.Count - 1 : i - 1;
-   int nextIndex = i + 1 >= mLis_LintData.Count ? 0 : i + 1;
+   int lastIndex = i - 1 < 0 ? mLis_LineData.Count - 1 : i - 1;
+   int nextIndex = i + 1 >= mLis_LineData.Count ? 0 : i + 1;
    // Length runs from this corner to the next corner in anchored (UI) units, matching the
    // sizeDelta the image grows in.
-   mLis_LintData[i].SetLength(mLis_LintData[nextIndex].StartModel);
+   mLis_LineData[i].SetLength(mLis_LineData[nextIndex].StartModel);
    float angle = 0;
    if (i == 0)
    {
     // The first segment has no placed predecessor, so its angle is measured from a leftward
     // reference direction.
-    angle = GetAngle(mLis_LintData[i].StartPos + Vector3.left, mLis_LintData[i].StartPos, mLis_LintData[i].EndPos);
+    angle = GetAngle(mLis_LineData[i].StartPos + Vector3.left, mLis_LineData[i].StartPos, mLis_LineData[i].EndPos);
    }
    else
    {
-    angle = GetAngle(mLis_LintData[lastIndex].StartPos, mLis_LintData[i].StartPos, mLis_LintData[i].EndPos);
+    angle = GetAngle(mLis_LineData[lastIndex].StartPos, mLis_LineData[i].StartPos, mLis_LineData[i].EndPos);
    }
-   mLis_LintData[i].SetRotAngle(angle);
+   mLis_LineData[i].SetRotAngle(angle);
   }
   Transform root_T = transform;
   //执行角度
-  for (int i = 0; i < mLis_LintData.Count; i++)
+  for (int i = 0; i < mLis_LineData.Count; i++)
   {
    // Each draw model is parented under the previous segment's Line image. Rotating one segment
    // therefore swings every later one with it, and later segments sit at their parent image's
@@ -223,7 +223,7 @@ public class TestLine : MonoBehaviour
    RectTransform rt = GameObject.Instantiate(mLineDrawModel, root_T);
    if (i == 0)
    {
-    rt.transform.position = mLis_LintData[i].StartPos;
+    rt.transform.position = mLis_LineData[i].StartPos;
     // Only the root segment is placed in world space. Its 90° starting rotation is the frame that
     // RotAngle values are relative to.
     rt.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 90));
@@ -240,8 +240,8 @@ public class TestLine : MonoBehaviour
    RectTransform Img = WJUtils.FindComponent<RectTransform>(rt.gameObject, "Line");
    Img.sizeDelta = new Vector2(0, Img.sizeDelta.y);
    root_T = Img.transform;
-   mLis_LintData[i].ImgLine = Img;
-   mLis_LintData[i].LineRotModel = rt;
+   mLis_LineData[i].ImgLine = Img;
+   mLis_LineData[i].LineRotModel = rt;
   }
  }
 
@@ -360,17 +360,17 @@ public class TestLine : MonoBehaviour
 
   if (IsInputDown)
   {
-   for (int i = 0; i < mLis_LintData.Count; i++)
+   for (int i = 0; i < mLis_LineData.Count; i++)
    {
-    mLis_LintData[i].LineRotModel.gameObject.SetActive(true);
+    mLis_LineData[i].LineRotModel.gameObject.SetActive(true);
     // Only the first unfinished segment grows each frame, at 150 units per second, because of the
     // break. The last segment is never clamped and keeps growing while "a" is held.
-    if (mLis_LintData[i].Length > mLis_LintData[i].ImgLine.sizeDelta.x || i == (mLis_LintData.Count - 1))
+    if (mLis_LineData[i].Length > mLis_LineData[i].ImgLine.sizeDelta.x || i == (mLis_LineData.Count - 1))
     {
-     mLis_LintData[i].ImgLine.sizeDelta += new Vector2(Time.deltaTime * 150, 0);
-     if (mLis_LintData[i].ImgLine.sizeDelta.x >= mLis_LintData[i].Length && i != (mLis_LintData.Count - 1))
+     mLis_LineData[i].ImgLine.sizeDelta += new Vector2(Time.deltaTime * 150, 0);
+     if (mLis_LineData[i].ImgLine.sizeDelta.x >= mLis_LineData[i].Length && i != (mLis_LineData.Count - 1))
      {
-      mLis_LintData[i].ImgLine.sizeDelta = new Vector2(mLis_LintData[i].Length, mLis_LintData[i].ImgLine.sizeDelta.y);
+      mLis_LineData[i].ImgLine.sizeDelta = new Vector2(mLis_LineData[i].Length, mLis_LineData[i].ImgLine.sizeDelta.y);
      }
      break;
     }
@@ -392,23 +392,23 @@ public class TestLine : MonoBehaviour
 
  IEnumerator DoSomething()
  {
-  if (index < mLis_LintData.Count)
+  if (index < mLis_LineData.Count)
   {
    // Segments chained after index with non-negative RotAngle turn at the same time as it. index is
    // advanced past them so the callback resumes at the next segment that must wait.
-   float old_angle = mLis_LintData[index].RotAngle;
-   EndGamePlayTween(mLis_LintData[index].LineRotModel, mLis_LintData[index].RotAngle, () =>
+   float old_angle = mLis_LineData[index].RotAngle;
+   EndGamePlayTween(mLis_LineData[index].LineRotModel, mLis_LineData[index].RotAngle, () =>
    {
     index = index + 1;
     StartCoroutine(DoSomething());
    });
 
-   for (int i = index + 1; i < mLis_LintData.Count; i++)
+   for (int i = index + 1; i < mLis_LineData.Count; i++)
    {
-    if (mLis_LintData[i].NeedPlayNow == true)
+    if (mLis_LineData[i].NeedPlayNow == true)
     {
      index = index + 1;
-     EndGamePlayTween(mLis_LintData[i].LineRotModel, mLis_LintData[i].RotAngle);
+     EndGamePlayTween(mLis_LineData[i].LineRotModel, mLis_LineData[i].RotAngle);
     }
     else
     {
