@@ -381,16 +381,16 @@ public class TestLine : MonoBehaviour
    IsInputDown = false;
    // Rotation replays from segment 0 after release. "v" starts from 1 instead.
    index = 0;
-   StartCoroutine(DoSomething());
+   StartCoroutine(PlayRotation());
   }
   if (Input.GetKeyDown("v"))
   {
    index = 1;
-   StartCoroutine(DoSomething());
+   StartCoroutine(PlayRotation());
   }
  }
 
- IEnumerator DoSomething()
+ IEnumerator PlayRotation()
  {
   if (index < mLis_LineData.Count)
   {
@@ -400,7 +400,7 @@ public class TestLine : MonoBehaviour
    EndGamePlayTween(mLis_LineData[index].LineRotModel, mLis_LineData[index].RotAngle, () =>
    {
     index = index + 1;
-    StartCoroutine(DoSomething());
+    StartCoroutine(PlayRotation());
    });
 
    for (int i = index + 1; i < mLis_LineData.Count; i++)
@@ -571,7 +571,7 @@ public class TestLine : MonoBehaviour
   public void SetRotAngle(float rotangle)
   {
    RotAngle = rotangle;
-   // Non-negative angles may start together with the preceding segment's tween in DoSomething.
+   // Non-negative angles may start together with the preceding segment's tween in PlayRotation.
    // Negative ones wait for it to finish.
    NeedPlayNow = RotAngle >= 0 ? true : false;
   }
