@@ -396,7 +396,6 @@ public class TestLine : MonoBehaviour
   {
    // Segments chained after index with non-negative RotAngle turn at the same time as it. index is
    // advanced past them so the callback resumes at the next segment that must wait.
-   float old_angle = mLis_LineData[index].RotAngle;
    EndGamePlayTween(mLis_LineData[index].LineRotModel, mLis_LineData[index].RotAngle, () =>
    {
     index = index + 1;
@@ -523,9 +522,8 @@ public class TestLine : MonoBehaviour
   Vector3 v2 = c - b;
   Debug.DrawLine(b, b + v1.normalized * 5, Color.green);
   Debug.DrawLine(b, b + v2.normalized * 5, Color.red);
-  // The sign comes from which side of v1's perpendicular v2 falls on, not from cross. Turning
-  // toward that perpendicular gives a negative angle.
-  Vector3 cross = Vector3.Cross(v1, v2);
+  // The sign comes from which side of v1's perpendicular v2 falls on. Turning toward that
+  // perpendicular gives a negative angle.
   Vector3 v1Vertical = GetVerticalDir(b, a);
   // v1Vertical is (a - b) rotated -90°, matching the offset rule used for the path edges.
   float sign = Vector3.Dot(v1Vertical, v2);
