@@ -664,8 +664,6 @@ public class TestLine : MonoBehaviour
  {
   // Only exact or near-exact zero counts, since the tolerance is far below float precision for
   // typical coordinates.
-  const float _realTolerance = 0.00000000001f;
-
-  return (r <= _realTolerance && r >= -_realTolerance) ? true : false;
+  return (r <= GlobalVariables._realTolerance && r >= -GlobalVariables._realTolerance) ? true : false;
  }
 }
